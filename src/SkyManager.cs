@@ -30,6 +30,7 @@ public class SkyManager : MonoBehaviour
     public void moveMidLayer()
     {
         StartCoroutine("midLayerMover");
+        midLayerr.moveMidLayer();
     }
     /// <summary>
     /// For 0.4 s the near layer moves at 3 units/s and the far layer at 12 units/s. Wrapping is

@@ -98,6 +98,7 @@ public class UIManager : MonoBehaviour {
             //gorev yazilari update ediliyor.
             GameController.instance.controlMissions();
         }
+        RateUs.instance.GameOver();
     }
 
     public void PlaySeccessParticle(Vector2 pos) {
