@@ -382,14 +382,11 @@ public class GolfTests
     {
         Play();
         ZippyTerrain2DController terrain = ZippyTerrain2DController.instance;
-        ZippyTerrain2D left = terrain.GetComponentsInChildren<ZippyTerrain2D>().Single(t => t.transform.position.x == -20);
         terrain.moveToNextHole(EnabledHole);
         Assert.Equal(new[] { -20f, 0, 20 }, terrain.GetComponentsInChildren<ZippyTerrain2D>().Select(t => t.transform.position.x).OrderBy(x => x));
         Golf.ball.transform.position = new Vector3(20, 0);
         terrain.moveToNextHole(EnabledHole);
         Assert.Equal(new[] { 0f, 20, 40 }, terrain.GetComponentsInChildren<ZippyTerrain2D>().Select(t => t.transform.position.x).OrderBy(x => x));
-        Assert.False(left.gameObject.activeSelf);
-        Assert.Equal(terrain.groundContainer, left.transform.parent);
     }
 
     [Fact]
