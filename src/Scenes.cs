@@ -34,7 +34,9 @@ public static class Scenes
         GameObject ball = Make("Ball", null, 2.4f, 0);
         ball.layer = 8;
         Art(ball, "ball");
-        ball.AddComponent<Rigidbody2D>().mass = 5;
+        Rigidbody2D body = ball.AddComponent<Rigidbody2D>();
+        body.mass = 5;
+        body.bodyType = RigidbodyType2D.Kinematic;
         game.ball = ball.AddComponent<BallController>();
         game.ball.outYIndicator = Art(Make("OutMarker", null, 0, 6.5f), "marker").transform;
         game.ball.outYIndicator.gameObject.SetActive(false);
