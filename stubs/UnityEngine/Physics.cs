@@ -6,9 +6,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D { Dynamic, Kinematic, Static }
+    public enum RigidbodyType2D { Dynamic, Kinematic }
 
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Impulse }
 
     public class Rigidbody2D : Component
     {
@@ -19,7 +19,8 @@ namespace UnityEngine
         internal Vector2? ground;
         internal HashSet<Collider2D> inside = new HashSet<Collider2D>();
 
-        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime);
+        /// <summary>An impulse: the velocity changes at once by force / mass.</summary>
+        public void AddForce(Vector2 force, ForceMode2D mode) => velocity += force / mass;
 
         public void AddTorque(float torque) => this.torque += torque;
 
@@ -33,7 +34,6 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 offset;
         public Vector2 size = Vector2.one;
     }
 
@@ -166,7 +166,7 @@ namespace UnityEngine
             HashSet<Collider2D> now = new HashSet<Collider2D>();
             foreach (BoxCollider2D box in triggers)
             {
-                Vector2 d = p - (Vector2)box.transform.position - box.offset;
+                Vector2 d = p - (Vector2)box.transform.position;
                 if (Mathf.Abs(d.x) <= box.size.x / 2 && Mathf.Abs(d.y) <= box.size.y / 2) now.Add(box);
             }
             HashSet<Collider2D> before = body.inside;
