@@ -174,7 +174,7 @@ public static class Scenes
 
     static GameObject MainCamera(float x, float y)
     {
-        GameObject camera = Make("Main Camera", null, x, y);
+        GameObject camera = Make("Main Camera", null);
         camera.tag = "MainCamera";
         camera.transform.position = new Vector3(x, y, -10);
         camera.AddComponent<Camera>().orthographicSize = 5;

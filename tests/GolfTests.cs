@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -43,10 +42,10 @@ public class GolfTests
         Run("click play", "wait 1");
     }
 
-    /// <summary>Drags from the screen's centre for a high arc to target (108 pixels a unit).</summary>
-    static void ShootAt(Vector2 target)
+    /// <summary>Drags from the screen's centre for a high arc to just short of the hole (108 pixels a unit).</summary>
+    static void ShootInto(Hole hole)
     {
-        Vector2 d = target - (Vector2)BallAt;
+        Vector2 d = new Vector2(hole.transform.position.x - 0.2f, hole.transform.position.y + 2) - (Vector2)BallAt;
         float g = 9.81f, mass = Golf.ball.GetComponent<Rigidbody2D>().mass;
         for (int magnitude = 1; ; magnitude++)
         {
@@ -65,8 +64,7 @@ public class GolfTests
 
     static void Sink()
     {
-        Hole hole = EnabledHole;
-        ShootAt(new Vector2(hole.transform.position.x - 0.2f, hole.transform.position.y + 2));
+        ShootInto(EnabledHole);
         Run("wait 4");
     }
 
@@ -158,7 +156,7 @@ public class GolfTests
         float partBefore = midPart.localPosition.x, skyBefore = SkyManager.instance.mid0List[0].transform.localPosition.x;
         string printed = Printed(() =>
         {
-            ShootAt(new Vector2(hole.transform.position.x - 0.2f, hole.transform.position.y + 2));
+            ShootInto(hole);
             for (int i = 0; i < 40 && UIManager.instance.commentText.text == null; i++) Run("wait 0.1");
         });
         Assert.Contains("FOR COMMENT - remainingShotCount : 3", printed);
