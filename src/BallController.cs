@@ -54,10 +54,10 @@ public class BallController : MonoBehaviour
             // slingshot.
             forceVector = startPosition - fingerDownPosition;
 
-             // This is twice the drag length in world units, truncated. A 2.3-unit drag gives 4.
-             // It is not clamped here: the indicator clamps to 1..10, but the impulse uses the raw
-             // value.
-             magnitude = (int) (forceVector.magnitude * 2);
+             // This is twice the drag length in world units, truncated, and at least 1 like the
+             // indicator's first dot. A 2.3-unit drag gives 4. The indicator clamps to 1..10, but
+             // the impulse has no upper clamp.
+             magnitude = Mathf.Max((int) (forceVector.magnitude * 2), 1);
 
             // A 0.3-unit dead zone. A release before this is crossed does nothing and costs no
             // shot.

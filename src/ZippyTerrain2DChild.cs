@@ -25,7 +25,7 @@ public class ZippyTerrain2DChild : MonoBehaviour
 			return;
 		}
 
-		int closestXpos = FindClosestXpos(transform.position);
+		int closestXpos = FindClosestXpos(transform.localPosition);
 
 		float closestY = parentTerrain.posY[closestXpos];
 

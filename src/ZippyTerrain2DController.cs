@@ -43,9 +43,7 @@ public class ZippyTerrain2DController : MonoBehaviour
 
         allTerrainList = new List<ZippyTerrain2D>();
         allTerrainList.AddRange(startGroundList);
-        // GetComponentsInChildren skips inactive children here, so only tiles active at Awake get
-        // skin changes.
-        foreach (ZippyTerrain2D terrain in groundContainer.GetComponentsInChildren<ZippyTerrain2D>()) {
+        foreach (ZippyTerrain2D terrain in groundContainer.GetComponentsInChildren<ZippyTerrain2D>(true)) {
             allTerrainList.Add(terrain);
         }
 
@@ -68,7 +66,7 @@ public class ZippyTerrain2DController : MonoBehaviour
 	/// </summary>
 	void GetParent()
 	{
-		ZippyTerrain2D[] allChildren = groundContainer.GetComponentsInChildren<ZippyTerrain2D>();
+		ZippyTerrain2D[] allChildren = groundContainer.GetComponentsInChildren<ZippyTerrain2D>(true);
 		for (int i = 0; i < allChildren.Length; i++) 
 		{
 			allChildren[i].parent = allChildren[i].transform.parent;

@@ -36,6 +36,20 @@ public class GolfTests
     static Vector3 BallAt => Golf.ball.transform.position;
     static Hole EnabledHole => ZippyTerrain2DController.instance.GetComponentsInChildren<Hole>().Single(h => h.holeState);
 
+    /// <summary>Loads a scene of the start after a change to its root object NAME, made before anything wakes.</summary>
+    static Transform Open(Func<GameObject[]> scene, string name, Action<Transform> change)
+    {
+        Transform changed = null;
+        Game.Settings();
+        PlayerLoop.Load(() =>
+        {
+            GameObject[] roots = scene();
+            change(changed = roots.Single(root => root.name == name).transform);
+            return roots;
+        });
+        return changed;
+    }
+
     static void Play()
     {
         Game.Open("golf");
@@ -127,6 +141,8 @@ public class GolfTests
         Assert.Equal(new Vector2(0, 8), body.velocity);
         Assert.True(UIManager.instance.lockIcon.activeSelf);
         Assert.Equal(new[] { 1f, 0.4f, 0.4f }, UIManager.instance.remainingImages.Select(image => image.color.a));
+        Run("wait 3", "down 960 540", "drag 960 497", "up 960 497");
+        Assert.Equal(new Vector2(0, 2), body.velocity);
     }
 
     [Fact]
@@ -316,6 +332,8 @@ public class GolfTests
         Assert.True(ball.position.x > restX + 4);
         Assert.Equal(ball.position.x, Camera.main.transform.position.x, 3);
         Assert.Contains("gui asdad: clicked", Printed(() => Run("gui asdad")));
+        ground = Open(Scenes.Terrain, "Ground", moved => moved.position = new Vector3(-10, -5)).GetComponent<ZippyTerrain2D>();
+        Assert.Equal(ground.transform.position.y + ground.posY[30] + ground.height, ground.transform.GetChild(0).position.y, 4);
     }
 
     [Fact]
@@ -385,6 +403,23 @@ public class GolfTests
         Golf.ball.transform.position = new Vector3(20, 0);
         terrain.moveToNextHole(EnabledHole);
         Assert.Equal(new[] { 0f, 20, 40 }, terrain.GetComponentsInChildren<ZippyTerrain2D>().Select(t => t.transform.position.x).OrderBy(x => x));
+
+        // Pool tiles asleep at load take the skin, and a recycled one goes back to the pool, not
+        // to the scene's root.
+        Transform pool = Open(Scenes.Golf, "Pool", asleep =>
+        {
+            for (int i = 0; i < asleep.childCount; i++) asleep.GetChild(i).gameObject.SetActive(false);
+        });
+        Run("click play", "wait 1");
+        terrain = ZippyTerrain2DController.instance;
+        Assert.All(pool.GetComponentsInChildren<ZippyTerrain2D>(true), t => Assert.Equal(SkinManager.instance.skinEntityList[0].terrain, t.GetComponent<MeshRenderer>().material.mainTexture));
+        for (int i = 0; i < 3; i++)
+        {
+            ZippyTerrain2D[] inUse = terrain.GetComponentsInChildren<ZippyTerrain2D>().OrderBy(t => t.transform.position.x).ToArray();
+            Golf.ball.transform.position = inUse[2].transform.position;
+            terrain.moveToNextHole(inUse[2].holeList[0]);
+            Assert.NotNull(inUse[0].transform.parent);
+        }
     }
 
     [Fact]

@@ -79,22 +79,22 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
-        /// <summary>Active objects only, this one included.</summary>
-        public T[] GetComponentsInChildren<T>()
+        /// <summary>Active objects only unless includeInactive, this one included.</summary>
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> found = new List<T>();
-            Collect(transform, found);
+            Collect(transform, found, includeInactive);
             return found.ToArray();
         }
 
-        static void Collect<T>(Transform t, List<T> found)
+        static void Collect<T>(Transform t, List<T> found, bool includeInactive)
         {
-            if (!t.gameObject.activeInHierarchy) return;
+            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
             foreach (Component c in t.gameObject.components)
             {
                 if (c is T x) found.Add(x);
             }
-            foreach (Transform child in t.children) Collect(child, found);
+            foreach (Transform child in t.children) Collect(child, found, includeInactive);
         }
 
         /// <summary>What a person would see of this component, for PlayerLoop.Show.</summary>

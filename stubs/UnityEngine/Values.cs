@@ -78,6 +78,7 @@ namespace UnityEngine
     {
         public static float Abs(float f) => Math.Abs(f);
         public static int Clamp(int value, int min, int max) => Math.Clamp(value, min, max);
+        public static int Max(int a, int b) => Math.Max(a, b);
     }
 
     public static class Random
