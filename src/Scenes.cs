@@ -61,7 +61,7 @@ public static class Scenes
         {
             Art(Make("Part" + i, midLayer.transform, i * 5, 0), "part");
         }
-        skyManager.midLayerr = midLayer.AddComponent<LayerController>();
+        skyManager.midLayerController = midLayer.AddComponent<LayerController>();
         skins.background = Art(Make("Background", sky), "background").gameObject;
         skins.cloudGo = Mesh("Clouds", sky, null).gameObject;
         skins.sunGo = Art(Make("Sun", sky, 5, 3), "sun").gameObject;

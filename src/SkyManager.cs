@@ -13,7 +13,7 @@ public class SkyManager : MonoBehaviour
     
     private float bg0Speed = 0.01f;
     private float bg1Speed = 0.6f;
-    public LayerController midLayerr;
+    public LayerController midLayerController;
 
 
     void Awake()
@@ -30,7 +30,7 @@ public class SkyManager : MonoBehaviour
     public void moveMidLayer()
     {
         StartCoroutine("midLayerMover");
-        midLayerr.moveMidLayer();
+        midLayerController.moveMidLayer();
     }
     /// <summary>
     /// For 0.4 s the near layer moves at 3 units/s and the far layer at 12 units/s. Wrapping is

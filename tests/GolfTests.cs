@@ -168,7 +168,7 @@ public class GolfTests
     {
         Play();
         Hole hole = EnabledHole;
-        Transform midPart = SkyManager.instance.midLayerr.parts[3];
+        Transform midPart = SkyManager.instance.midLayerController.parts[3];
         float partBefore = midPart.localPosition.x, skyBefore = SkyManager.instance.mid0List[0].transform.localPosition.x;
         string printed = Printed(() =>
         {
