@@ -3,17 +3,17 @@ using System.Collections.Generic;
 
 public class Testtt : MonoBehaviour {
 
-	public ZippyTerrain2D ddd;
+	public ZippyTerrain2D terrain;
 	public Transform ball;
 	
 	void Start () {
-		ddd = GetComponent<ZippyTerrain2D>();
+		terrain = GetComponent<ZippyTerrain2D>();
 		// Destroy takes effect at the end of the frame, so the component still exists for the rest
 		// of Start.
-		Destroy(ddd);
+		Destroy(terrain);
 		var e = GetComponent<EdgeCollider2D>();
 		Debug.Log("e.points.Length: " + e.points.Length);
-		var l = new List<Vector2>(e.points);
+		var points = new List<Vector2>(e.points);
 		var hit = Physics2D.Raycast(transform.position, Vector2.down, 100);
 		if (hit.collider != null) {
 			Debug.Log("hit.point: " + hit.point);
@@ -21,13 +21,13 @@ public class Testtt : MonoBehaviour {
 
 		// The points getter returns a copy, so only this assignment writes the list back to the
 		// collider.
-		e.points = l.ToArray();
+		e.points = points.ToArray();
 		Debug.Log("e.points.Length: " + e.points.Length);
 	}
 
 	void OnGUI() {
 		if (GUILayout.Button("asdad")) {
-			ddd.updateCollider = false;
+			terrain.updateCollider = false;
 		}
 	}
 
