@@ -160,11 +160,11 @@ public class ZippyTerrain2DController : MonoBehaviour
     private float viewYMin = 0f;
     private float viewYMax = 0f;
     private void updateCameraBounds() {
-        // Holds the aspect ratio, not a half width. At 1920x1080 with size 5 the view is 10 high
-        // and about 17.8 wide. Side margins are 0.1 and the bottom margin is 5.
-        float cameraHalfWidth = (float)Screen.width / Screen.height;
+        // At 1920x1080 with size 5 the view is 10 high and about 17.8 wide. Side margins are 0.1
+        // and the bottom margin is 5.
+        float aspectRatio = (float)Screen.width / Screen.height;
         float height = Camera.main.orthographicSize * 2.0f;
-        Bounds bounds = new Bounds(Camera.main.transform.position, new Vector3((height * cameraHalfWidth), height, 0));
+        Bounds bounds = new Bounds(Camera.main.transform.position, new Vector3((height * aspectRatio), height, 0));
         viewXMin = bounds.min.x-.1f;
         viewXMax = bounds.max.x + .1f;
         viewYMin = bounds.min.y- 5f;
