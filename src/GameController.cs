@@ -36,7 +36,7 @@ public class GameController : MonoBehaviour
         gameState = GameState.Menu;
         // Ten dots, matching the clamp maximum of 10 in BallController.
         indicatorPoints = new SpriteRenderer[10];
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < indicatorPoints.Length; i++)
         {
             GameObject go = Instantiate(indicatorPrefab);
             indicatorPoints[i] = go.GetComponent<SpriteRenderer>();
@@ -165,7 +165,7 @@ public class GameController : MonoBehaviour
     }
     public void ShowIndicator()
     {
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < indicatorPoints.Length; i++)
         {
             indicatorPoints[i].gameObject.SetActive(true);
         }
@@ -176,9 +176,8 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void SetIndicator(Vector2 startPosition, Vector2 dir, int magnitude)
     {
-        float f = 0.4f;
         startPosition = startPosition + dir.normalized * 0.25f;
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < indicatorPoints.Length; i++)
         {
             if (i + 1 <= magnitude)
             {
@@ -188,12 +187,12 @@ public class GameController : MonoBehaviour
             {
                 indicatorPoints[i].color = new Color(1, 1, 1, 0.4f);
             }
-            indicatorPoints[i].transform.position = startPosition + dir.normalized * (i + 1) * f;
+            indicatorPoints[i].transform.position = startPosition + dir.normalized * (i + 1) * 0.4f;
         }
     }
     public void HideIndicator()
     {
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < indicatorPoints.Length; i++)
         {
             indicatorPoints[i].gameObject.SetActive(false);
         }
