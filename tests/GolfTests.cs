@@ -7,8 +7,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job from the start's own scenes, driven by the typed commands, with PlayerPrefs in a fresh
-/// file; then the rules the jobs rest on.
+/// What the game does, played through the start's own scenes with the typed commands and
+/// PlayerPrefs in a fresh file; then the rules that play rests on.
 /// </summary>
 public class GolfTests
 {
@@ -96,7 +96,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job01_LaunchShowsMenuBestScoreAndSkinGrid()
+    public void LaunchShowsMenuBestScoreAndSkinGrid()
     {
         PlayerPrefs.SetInt("bestScore", 7);
         PlayerPrefs.SetString("completedMissions", "_0_2_");
@@ -114,7 +114,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job02_PlayLaysTilesAndEnablesOneHole()
+    public void PlayLaysTilesAndEnablesOneHole()
     {
         Play();
         ZippyTerrain2D[] tiles = ZippyTerrain2DController.instance.GetComponentsInChildren<ZippyTerrain2D>();
@@ -127,7 +127,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job03_DragPastDeadZoneShowsDotsAndShoots()
+    public void DragPastDeadZoneShowsDotsAndShoots()
     {
         Play();
         Run("down 960 540", "drag 960 520", "up 960 520");
@@ -146,7 +146,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job04_ThirdMissEndsTheGame()
+    public void ThirdMissEndsTheGame()
     {
         Play();
         Drag(-30, -60);
@@ -164,7 +164,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job05_SinkScoresAndMovesOn()
+    public void SinkScoresAndMovesOn()
     {
         Play();
         Hole hole = EnabledHole;
@@ -191,7 +191,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job06_OutOfBoundsReturnsToCheckpoint()
+    public void OutOfBoundsReturnsToCheckpoint()
     {
         Play();
         Drag(400, -100);
@@ -200,7 +200,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job07_GameOverOffersVideoThenRecords()
+    public void GameOverOffersVideoThenRecords()
     {
         Play();
         Run("key S 4");
@@ -222,7 +222,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job08_MissionsRecordAndUnlockForGood()
+    public void MissionsRecordAndUnlockForGood()
     {
         Play();
         GameOver();
@@ -241,7 +241,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job09_SkinClicksSelectOnlyUnlocked()
+    public void SkinClicksSelectOnlyUnlocked()
     {
         PlayerPrefs.SetString("completedMissions", "_0_1_");
         Game.Open("golf");
@@ -259,7 +259,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job10_BestScoreRisesAndIsShownNextLaunch()
+    public void BestScoreRisesAndIsShownNextLaunch()
     {
         Play();
         Sink();
@@ -269,7 +269,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job11_RateUsOnFirstGameOverFromSecondLaunch()
+    public void RateUsOnFirstGameOverFromSecondLaunch()
     {
         Play();
         GameOver();
@@ -288,7 +288,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job12_ForeignIdentifierDestroysScriptsAndQuits()
+    public void ForeignIdentifierDestroysScriptsAndQuits()
     {
         Game.Open("golf");
         Assert.True(PlayerLoop.running);
@@ -300,7 +300,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job13_FarSkyScrolls()
+    public void FarSkyScrolls()
     {
         Game.Open("golf");
         Run("wait 2");
@@ -308,7 +308,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job14_KeysRaiseScoreAndPlayCount()
+    public void KeysRaiseScoreAndPlayCount()
     {
         Play();
         Run("key S 10", "key P 3");
@@ -317,7 +317,7 @@ public class GolfTests
     }
 
     [Fact]
-    public void Job15_TerrainSceneRollsFollowsAndTesttt()
+    public void TerrainSceneRollsFollowsAndTesttt()
     {
         string printed = Printed(() => Game.Open("terrain"));
         Assert.Equal(2, printed.Split('\n').Count(line => line.StartsWith("e.points.Length: 5")));
